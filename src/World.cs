@@ -93,6 +93,7 @@ public sealed class World : IWorld{
         if (entity.HasComponent<CameraComponent>()) {
             if(_cameraEntity != null) {
                 Log.LogError<World>("Only one camera is supported in the world. Entity will be discarded", this);
+                _systemManager.RemoveEntity(entity);
                 return this;
             }
         }

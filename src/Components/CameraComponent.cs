@@ -163,12 +163,13 @@ public sealed class CameraComponent : IComponent
     
     public void UpdateFrustum(TransformComponent transform)
     {
-        // Orthographic cameras never update the frustum. It uses the cached matrices, so
-        // ViewMatrix and ProjectionMatrix should be read first.
+        // Orthographic cameras never update the frustum. Reading ViewMatrix and ProjectionMatrix
+        // first brings the cached matrices up to date and flags a change.
+        Matrix4 viewProjection = ViewMatrix * ProjectionMatrix;
         if (ProjectionMode == ProjectionMode.Orthographic 
             || !_recalculateFrustum) { return; }
         
-        Frustum.CalculatePlanes(_viewMatrix * _projectionMatrix);
+        Frustum.CalculatePlanes(viewProjection);
         _recalculateFrustum = false;
     }
     

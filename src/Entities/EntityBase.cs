@@ -83,6 +83,7 @@ public abstract class EntityBase : IEntity
         
         ((World)this.World).UpdateWorldEntity(this, true);
         _components.TryRemove(typeof(T), out _);
+        ((World)this.World).UpdateWorldEntity(this, false);
     }
     
     public T? GetComponent<T>() where T : class, IComponent

@@ -1,3 +1,4 @@
+using Cube.Framework.Worlds.Components;
 using Cube.Framework.Worlds.Entities;
 
 namespace Cube.Framework.Worlds.Systems;
@@ -27,4 +28,9 @@ public interface ISystem
     /// <param name="entity">The entity to check.</param>
     /// <returns>True if this system can process the entity; otherwise, false.</returns>
     public bool CanProcess(IEntity entity);
+}
+
+/// <summary>Defines a system that processes the entities holding a <typeparamref name="TComponent"/>.</summary>
+public interface ISystem<TComponent> : ISystem where TComponent : class, IComponent
+{
 }

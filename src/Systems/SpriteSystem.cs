@@ -57,9 +57,9 @@ public sealed class SpriteSystem : SystemBase<SpriteComponent>
         }
 
         // The origin is centred on the local scale. For example, a scale of (4,2) gives an origin
-        // of (-2,-1,0). The cached vector's Z stays 0.
-        _cacheOrigin.X = -(transform.LocalScale.X * 0.5f);
-        _cacheOrigin.Y = -(transform.LocalScale.Y * 0.5f);
+        // of (2,1,0). The cached vector's Z stays 0.
+        _cacheOrigin.X = transform.LocalScale.X * 0.5f;
+        _cacheOrigin.Y = transform.LocalScale.Y * 0.5f;
         // The origin is set before the sprite checks, so it applies even to entities that return
         // early.
         transform.Origin = _cacheOrigin;
