@@ -37,9 +37,6 @@ public sealed class StandInGraphicsContext : IGraphicsApiContext
     public Dictionary<int, ITexture> BoundTextures { get; } = new();
     public List<StandInDraw> Draws { get; } = [];
 
-    /// <summary>The uniform buffer created under that name.</summary>
-    public StandInUniformBuffer UniformBuffer(string name) => UniformBuffers.Single(buffer => buffer.Name == name);
-
     public void BeginFrame() => FramesBegun++;
     public void EndFrame() => FramesEnded++;
     public void SetClearColor(Color4 color) => ClearColor = color;

@@ -10,26 +10,21 @@ public static class EventBus
     /// <summary>Calls <paramref name="handler"/> for every later published <typeparamref name="T"/>.</summary>
     public static void Subscribe<T>(Action<T> handler)
     {
-        lock (_handlers)
+        if (!_handlers.TryGetValue(typeof(T), out List<Delegate>? handlers))
         {
-            if (!_handlers.TryGetValue(typeof(T), out List<Delegate>? handlers))
-            {
-                handlers = [];
-                _handlers[typeof(T)] = handlers;
-            }
-            handlers.Add(handler);
+            handlers = [];
+            _handlers[typeof(T)] = handlers;
         }
+        handlers.Add(handler);
     }
 
     /// <summary>Calls every handler subscribed to <typeparamref name="T"/> with the event.</summary>
     public static void Publish<T>(T message)
     {
-        Delegate[] handlers;
-        lock (_handlers)
-        {
-            handlers = _handlers.TryGetValue(typeof(T), out List<Delegate>? list) ? list.ToArray() : [];
-        }
-        foreach (Action<T> handler in handlers.Cast<Action<T>>())
+        if (!_handlers.TryGetValue(typeof(T), out List<Delegate>? handlers)) { return; }
+
+        // A copy, so that a handler may subscribe another while the event is passed on.
+        foreach (Action<T> handler in handlers.ToArray().Cast<Action<T>>())
         {
             handler(message);
         }
