@@ -23,6 +23,7 @@ public sealed record StandInDraw(
 public sealed class StandInGraphicsContext : IGraphicsApiContext
 {
     private IUniformBuffer? _activeUniformBuffer;
+    private readonly Dictionary<int, StandInUniformBuffer> _boundUniformBuffers = new();
     private PrimitiveType _primitiveType;
     private IBufferArray? _bufferArray;
     private int _indexCount;
@@ -49,7 +50,15 @@ public sealed class StandInGraphicsContext : IGraphicsApiContext
     }
 
     public void RegisterUniformBuffer(IUniformBuffer uniformBuffer) => RegisteredUniformBuffers.Add(uniformBuffer);
-    public void BindUniformBuffer(IUniformBuffer uniformBuffer) => _activeUniformBuffer = uniformBuffer;
+
+    /// <summary>Makes the buffer the active one and the one bound at its binding point.</summary>
+    public void BindUniformBuffer(IUniformBuffer uniformBuffer)
+    {
+        _activeUniformBuffer = uniformBuffer;
+        StandInUniformBuffer buffer = (StandInUniformBuffer)uniformBuffer;
+        _boundUniformBuffers[buffer.Binding] = buffer;
+    }
+
     public IUniformBuffer? GetActiveUniformBuffer() => _activeUniformBuffer;
 
     public IShaderProgram CreateShaderProgram(string vertexSource, string fragmentSource) =>
@@ -76,5 +85,5 @@ public sealed class StandInGraphicsContext : IGraphicsApiContext
         BoundShaderProgram,
         _bufferArray,
         new Dictionary<int, ITexture>(BoundTextures),
-        UniformBuffers.SelectMany(buffer => buffer.Data).ToDictionary()));
+        _boundUniformBuffers.Values.SelectMany(buffer => buffer.Data).ToDictionary()));
 }
