@@ -11,6 +11,7 @@ namespace Cube.Framework.Worlds;
 public sealed class World : IWorld{
     private bool _disposed;
     private bool _initialized;
+    private int _nextEntityId;
     
     private Entity? _cameraEntity = null;
 
@@ -129,13 +130,13 @@ public sealed class World : IWorld{
             _initialized = true;
         }
         
-        _graphicsApiContext.BeginFrame();
-        
         if (_cameraEntity == null) {
             Log.LogError<World>("Camera is not set in the world, please create one by calling CreateCamera()", this);
             return;
         }
         
+        // The frame begins only with a camera, as Render ends it only then.
+        _graphicsApiContext.BeginFrame();
         _systemManager.UpdateSystems(deltaTime);
     }
 
@@ -150,8 +151,8 @@ public sealed class World : IWorld{
     }
     
     public int GetNextEntityId() {
-        // The id comes from the current count: with 3 entities this returns 4.
-        return _entities.Count + 1;
+        // Ids count up and are never reused, so a removed entity's id is not given out again.
+        return ++_nextEntityId;
     }
     
     public IEntity? FindEntityByLabel(string label) {

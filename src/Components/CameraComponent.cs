@@ -120,9 +120,9 @@ public sealed class CameraComponent : IComponent
     {
         get
         {
-            // The view is the owner's model matrix as is, not its inverse. Identity is used when
-            // there is no transform.
-            Matrix4 transformMatrix = Owner.GetComponent<TransformComponent>()?.ModelMatrix ?? Matrix4.Identity;
+            // The view is the inverse of the owner's model matrix, so the scene moves opposite to the
+            // camera. Identity is used when there is no transform.
+            Matrix4 transformMatrix = (Owner.GetComponent<TransformComponent>()?.ModelMatrix ?? Matrix4.Identity).Inverted();
             
             // When the view matrix is not changed, return the cached matrix.
             if (transformMatrix == _viewMatrix) { return _viewMatrix; }

@@ -44,7 +44,7 @@ public sealed class SpriteComponent : IInitializableComponent
             // and the origin is half of that, 32x16.
             transform.Scale = new Vector3(this.Sprite.Width * this.Scale.Value.X, this.Sprite.Height * this.Scale.Value.Y,
                 1);
-            transform.Origin = new Vector3(transform.Scale.X * .5f, transform.Scale.Y * .5f, 0);
+            transform.Origin = new Vector3(transform.LocalScale.X * .5f, transform.LocalScale.Y * .5f, 0);
             // ZOrder becomes the Z position while X and Y are kept.
             transform.Position = new Vector3(transform.Position.X, transform.Position.Y, this.ZOrder);
         }
@@ -53,7 +53,7 @@ public sealed class SpriteComponent : IInitializableComponent
             // With an animation but no current frame, the transform is left unchanged.
             if (this.Animation.Current == null) { return; }
             transform.Scale = new Vector3(this.Animation!.FrameWidth * this.Scale.Value.X, this.Animation!.FrameHeight * this.Scale.Value.Y, 1);
-            transform.Origin = new Vector3(transform.Scale.X * .5f, transform.Scale.Y * .5f, 0);
+            transform.Origin = new Vector3(transform.LocalScale.X * .5f, transform.LocalScale.Y * .5f, 0);
             transform.Position = new Vector3(transform.Position.X, transform.Position.Y, this.ZOrder);
         }
     }

@@ -17,7 +17,7 @@ public sealed class TransformComponent : IComponent
 
     /// <summary>
     /// Starts dirty so the first ModelMatrix read builds the matrix. Every setter that changes the
-    /// transform sets this flag again.
+    /// transform sets this flag again, on this entity and its descendants.
     /// </summary>
     private bool _isDirty = true;
 
@@ -41,7 +41,7 @@ public sealed class TransformComponent : IComponent
         {
             // Assigning an equal value returns early, so the cache and the children stay clean.
             if (_localPosition == value) return;
-            _isDirty = true;
+            SetDirty();
             _localPosition = value;
         }
     }
@@ -49,10 +49,10 @@ public sealed class TransformComponent : IComponent
     /// <summary>Gets or sets the world position of the entity.</summary>
     public Vector3 Position
     {
-        get => GetWorldTransform(Owner, CoordinateSpace.World).ExtractTranslation();
-        // The value is written as-is to the local position, so it equals world position only for
-        // an entity without a parent.
-        set => LocalPosition = value;
+        // The world point of the local position, which the origin does not move; the value set is
+        // turned back into the parent's space.
+        get => Vector3.TransformPosition(LocalPosition, ParentWorldTransform);
+        set => LocalPosition = Vector3.TransformPosition(value, ParentWorldTransform.Inverted());
     }
 
     /// <summary>Gets or sets the local rotation of the entity relative to its parent.</summary>
@@ -62,7 +62,7 @@ public sealed class TransformComponent : IComponent
         set
         {
             if (_localRotation == value) return;
-            _isDirty = true;
+            SetDirty();
             _localRotation = value;
         }
     }
@@ -81,7 +81,7 @@ public sealed class TransformComponent : IComponent
         set
         {
             if (_localScale == value) return;
-            _isDirty = true;
+            SetDirty();
             _localScale = value;
         }
     }
@@ -103,10 +103,9 @@ public sealed class TransformComponent : IComponent
         get => _origin;
         set
         {
-            // This setter never sets the dirty flag. A new origin reaches ModelMatrix only after a
-            // position, rotation or scale change, or a parent marking this entity dirty.
             _origin = value;
             _originMatrix = Matrix4.CreateTranslation(_origin);
+            SetDirty();
         }
     }
 
@@ -154,13 +153,12 @@ public sealed class TransformComponent : IComponent
         switch (space)
         {
             case CoordinateSpace.Local:
-                LocalPosition += translation;
+                // The offset follows the entity's own axes. For example, with a 90° rotation about
+                // Y, translating by UnitX moves LocalPosition along -Z.
+                LocalPosition += Vector3.Transform(translation, LocalRotation);
                 break;
             case CoordinateSpace.World:
-                var worldTransform = GetWorldTransform(Owner, CoordinateSpace.World);
-                // Only the world rotation is applied to the offset; scale is ignored. For example,
-                // with a 90° rotation about Y, translating by UnitX moves LocalPosition along -Z.
-                LocalPosition += Vector3.Transform(translation, worldTransform.ExtractRotation());
+                Position += translation;
                 break;
             default:
                 throw new ArgumentException("Invalid coordinate space specified.");
@@ -214,5 +212,15 @@ public sealed class TransformComponent : IComponent
         }
     }
 
-    private void SetDirty() => _isDirty = true;
+    /// <summary>Gets the parent's world matrix, or identity for an entity without a parent.</summary>
+    private Matrix4 ParentWorldTransform =>
+        Owner.Parent == null ? Matrix4.Identity : GetWorldTransform(Owner.Parent, CoordinateSpace.World);
+
+    /// <summary>Marks this matrix and those of the descendants, which rest on it, to be rebuilt.</summary>
+    private void SetDirty()
+    {
+        _isDirty = true;
+        foreach (var child in Owner?.Children.Select(entity => entity.GetComponent<TransformComponent>()) ?? [])
+            child?.SetDirty();
+    }
 }

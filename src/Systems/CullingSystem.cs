@@ -99,9 +99,9 @@ public class CullingSystem : SystemBase<CullingComponent>
             case Enums.ProjectionMode.Perspective:
                 return _cameraComponent.Frustum.PointInFrustum(entityTransform.Position);
             case Enums.ProjectionMode.Orthographic:
-                // The camera position is negated to give the viewport origin. The null-forgiving
-                // operator throws if the camera owner has no transform.
-                Vector3 viewportPosition = -_cameraComponent.Owner.GetComponent<TransformComponent>()!.Position;
+                // The camera position is the viewport origin, as the view is its inverse. The
+                // null-forgiving operator throws if the camera owner has no transform.
+                Vector3 viewportPosition = _cameraComponent.Owner.GetComponent<TransformComponent>()!.Position;
                 Vector2 viewportSize = _cameraComponent.Viewport.Size;
                 return IsRectangleVisible(viewportPosition, viewportSize, entityTransform);
         }

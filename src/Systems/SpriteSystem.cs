@@ -141,7 +141,7 @@ public sealed class SpriteSystem : SystemBase<SpriteComponent>
     /// <inheritdoc />
     public override void Render(IEntity entity)
     {
-        // Rendering does not read the sprite's data. It always draws the shared quad as patches.
+        // Rendering does not read the sprite's data. It always draws the shared quad as triangles.
         SpriteComponent? sprite = entity.GetComponent<SpriteComponent>();
         if (sprite == null)
         {
@@ -149,8 +149,8 @@ public sealed class SpriteSystem : SystemBase<SpriteComponent>
             return;
         }
 
-        // Patch primitives require a tessellation-stage shader bound by the material.
-        _context.SetPrimitiveType(PrimitiveType.Patch);
+        // Triangles, as the material's shader has only vertex and fragment stages.
+        _context.SetPrimitiveType(PrimitiveType.Triangles);
         _context.BindBufferArray(((IPrimitive)_defaultMesh).BufferArray);
         _context.SetIndexCount(_defaultMesh.IndexCount);
         _context.DrawElements();

@@ -76,7 +76,7 @@ public class CameraTests : WorldFixture
         transform.Position = new Vector3(4, 5, 6);
 
         Assert.Equal(Matrix4.Identity, before);
-        Assert.Equal(Matrix4.CreateTranslation(new Vector3(4, 5, 6)), _component.ViewMatrix);
+        Assert.Equal(Matrix4.CreateTranslation(new Vector3(-4, -5, -6)), _component.ViewMatrix);
     }
 
     [Fact]

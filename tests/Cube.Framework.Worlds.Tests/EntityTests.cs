@@ -25,8 +25,10 @@ public class EntityTests : WorldFixture
         Assert.Equal(5, World.GetNextEntityId());
 
         World.RemoveEntity(mesh);
+        IEntity next = World.CreateEntity("Next");
 
         Assert.Null(World.FindEntityByLabel("Mesh"));
+        Assert.Same(next, World.GetEntityById(next.Id));
         Assert.Empty(Frame());
     }
 

@@ -93,7 +93,7 @@ public class RenderTests : WorldFixture
     }
 
     [Fact]
-    public void ASpriteGetsItsMaterialAndACentredTransformAndDrawsAsPatches()
+    public void ASpriteGetsItsMaterialAndACentredTransformAndDrawsAsTriangles()
     {
         Texture2D texture = new(64, 32);
         IEntity entity = World.CreateEntity("Sprite");
@@ -109,7 +109,7 @@ public class RenderTests : WorldFixture
         Assert.Same(AssetManager.DefaultShader, material.Shader);
         Assert.Equal(new Vector3(64, 48, 1), transform.Scale);
         Assert.Equal(new Vector3(100, 50, 5), Vector3.TransformPosition(new Vector3(0.5f, 0.5f, 0), transform.ModelMatrix));
-        Assert.Equal((Cube.Core.Driver.Graphics.Enums.PrimitiveType.Patch, 6), (draw.PrimitiveType, draw.IndexCount));
+        Assert.Equal((Cube.Core.Driver.Graphics.Enums.PrimitiveType.Triangles, 6), (draw.PrimitiveType, draw.IndexCount));
     }
 
     [Fact]

@@ -38,6 +38,11 @@ public class TransformTests : WorldFixture
         Near(new Vector3(0, 0, -1), child.Right);
         Assert.Equal(new Vector3(1, 0, 0), child.LocalPosition);
         Near(new Vector3(10, 0, -2), child.ModelMatrix.ExtractTranslation());
+
+        child.Position = new Vector3(10, 4, 0);
+
+        Near(new Vector3(10, 4, 0), child.Position);
+        Near(new Vector3(0, 2, 0), child.LocalPosition);
     }
 
     [Fact]
@@ -51,6 +56,11 @@ public class TransformTests : WorldFixture
 
         Near(new Vector3(5, 5, 0), Vector3.TransformPosition(new Vector3(1 / 3f, 0, 0), transform.ModelMatrix));
         Near(new Vector3(5, 5, -3), Vector3.TransformPosition(new Vector3(4 / 3f, 0, 0), transform.ModelMatrix));
+        Assert.Equal(new Vector3(5, 5, 0), transform.Position);
+
+        transform.Origin = new Vector3(2, 0, 0);
+
+        Near(new Vector3(5, 5, 0), Vector3.TransformPosition(new Vector3(2 / 3f, 0, 0), transform.ModelMatrix));
     }
 
     [Fact]
@@ -66,6 +76,10 @@ public class TransformTests : WorldFixture
 
         Assert.Equal(Matrix4.Identity, before);
         Assert.Equal(Matrix4.CreateTranslation(new Vector3(1, 3, 0)), child.ModelMatrix);
+
+        parent.Position = new Vector3(0, 5, 0);
+
+        Assert.Equal(Matrix4.CreateTranslation(new Vector3(1, 5, 0)), child.ModelMatrix);
     }
 
     [Fact]
@@ -75,8 +89,8 @@ public class TransformTests : WorldFixture
         transform.Rotation = QuarterTurnY;
 
         transform.Translate(Vector3.UnitX);
-        transform.Translate(Vector3.UnitX, CoordinateSpace.World);
+        transform.Translate(new Vector3(2, 0, 0), CoordinateSpace.World);
 
-        Near(new Vector3(1, 0, -1), transform.LocalPosition);
+        Near(new Vector3(2, 0, -1), transform.LocalPosition);
     }
 }

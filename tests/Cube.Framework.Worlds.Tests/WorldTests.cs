@@ -42,7 +42,7 @@ public class WorldTests : WorldFixture
         Assert.Equal(new Color4(1, 1, 1, 1), ((StandInShaderProgram)draws[0].ShaderProgram!).ValueOf("u_MaterialColor"));
         Assert.Equal(new Color4(0.1f, 0.2f, 0.3f, 1), Context.ClearColor);
         Assert.Equal(
-            ["Triangles 6 ", "Patch 6 ", "Triangles 6 2"],
+            ["Triangles 6 ", "Triangles 6 ", "Triangles 6 2"],
             draws.Select(draw => $"{draw.PrimitiveType} {draw.IndexCount} {draw.InstanceCount}"));
         Assert.True(((StandInSoundEmitter)sound.SoundEmitter!).IsPlaying);
     }

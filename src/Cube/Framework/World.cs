@@ -41,6 +41,7 @@ public sealed class World : IWorld
 
     private readonly List<Cube.Framework.Entities.IEntity> _entities;
     private double _accumulator;
+    private int _nextEntityId;
 
     public World()
     {
@@ -189,20 +190,18 @@ public sealed class World : IWorld
             _initialized = true;
         }
 
-        // BeginFrame runs even when no camera exists; EndFrame is called only from Render.
-        _graphicsApiContext.BeginFrame();
         if (_cameraEntity == null)
         {
             Log.LogError<World>("Camera is not set in the world, please create one by calling CreateCamera()", this);
             return;
         }
 
-        // The fixed-step pass is queued to the thread pool and not awaited, so UpdateSystems below
-        // does not wait for it.
-        _ = Task.Run(() =>
-        {
-            return UpdateFixedTime(deltaTime);
-        });
+        // BeginFrame runs only with a camera, as Render calls EndFrame only then.
+        _graphicsApiContext.BeginFrame();
+
+        // The fixed-step pass runs on this thread before UpdateSystems, so the two never overlap
+        // and its exceptions reach the caller.
+        UpdateFixedTime(deltaTime);
 
         _systemManager.UpdateSystems(deltaTime);
         OnWorldUpdate?.Invoke(this, (float)deltaTime);
@@ -308,9 +307,9 @@ public sealed class World : IWorld
     #region Internal methods
 
     /// <summary>
-    /// The id is based on the current count: with 3 entities, it returns 4.
+    /// Ids count up and are never reused, so a removed entity's id is not given out again.
     /// </summary>
-    internal int GetNextEntityId() => _entities.Count + 1;
+    internal int GetNextEntityId() => ++_nextEntityId;
 
     /// <summary>
     /// This changes only the system manager, never _entities.
