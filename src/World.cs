@@ -3,6 +3,7 @@ using Cube.Core.Logging;
 using Cube.Driver.OpenGL.Services;
 using Cube.Framework.Worlds.Components;
 using Cube.Framework.Worlds.Entities;
+using Cube.Framework.Worlds.Enums;
 using Cube.Framework.Worlds.Systems;
 using Cube.Graphics.Driver;
 
@@ -28,17 +29,16 @@ public sealed class World : IWorld{
         }
         _graphicsApiContext = graphicsApiContext;
 
-        // The numbers are SystemManager priorities, doubling from 200 to 6400. Camera and mesh
-        // share 1600, and sprite and tilemap share 3200.
+        // Camera and mesh share one priority, and sprite and tilemap share another.
         _systemManager
-            .AddSystem(new CullingSystem(this), 200)
-            .AddSystem(new TransformSystem(_graphicsApiContext), 400)
-            .AddSystem(new MaterialSystem(_graphicsApiContext), 800)
-            .AddSystem(new CameraSystem(_graphicsApiContext), 1600)
-            .AddSystem(new MeshSystem(_graphicsApiContext), 1600)
-            .AddSystem(new SpriteSystem(_graphicsApiContext), 3200)
-            .AddSystem(new TilemapSystem(_graphicsApiContext), 3200)
-            .AddSystem(new SoundEmitterSystem(), 6400);
+            .AddSystem(new CullingSystem(this), (int)SystemPriority.Culling)
+            .AddSystem(new TransformSystem(_graphicsApiContext), (int)SystemPriority.Transform)
+            .AddSystem(new MaterialSystem(_graphicsApiContext), (int)SystemPriority.Shader)
+            .AddSystem(new CameraSystem(_graphicsApiContext), (int)SystemPriority.BeforeRendering)
+            .AddSystem(new MeshSystem(_graphicsApiContext), (int)SystemPriority.BeforeRendering)
+            .AddSystem(new SpriteSystem(_graphicsApiContext), (int)SystemPriority.Rendering)
+            .AddSystem(new TilemapSystem(_graphicsApiContext), (int)SystemPriority.Rendering)
+            .AddSystem(new SoundEmitterSystem(), (int)SystemPriority.Audio);
         _initialized = false;
     }
     ~World(){
