@@ -10,6 +10,6 @@ namespace Cube.Framework.Worlds.Components;
 public sealed class MeshComponent : IComponent
 {
     public IEntity Owner { get; set; } = null!;
-    public IMesh? Mesh { get; set; } = null!;
+    public IMesh? Mesh { get; set; }
     public PrimitiveType PrimitiveType { get; set; } = PrimitiveType.Triangles;
 }

@@ -52,7 +52,7 @@ public sealed class SpriteComponent : IInitializableComponent
         {
             // With an animation but no current frame, the transform is left unchanged.
             if (this.Animation.Current == null) { return; }
-            transform.Scale = new Vector3(this.Animation!.FrameWidth * this.Scale.Value.X, this.Animation!.FrameHeight * this.Scale.Value.Y, 1);
+            transform.Scale = new Vector3(this.Animation.FrameWidth * this.Scale.Value.X, this.Animation.FrameHeight * this.Scale.Value.Y, 1);
             transform.Origin = new Vector3(transform.LocalScale.X * .5f, transform.LocalScale.Y * .5f, 0);
             transform.Position = new Vector3(transform.Position.X, transform.Position.Y, this.ZOrder);
         }

@@ -19,16 +19,16 @@ public class TilemapComponent : IInitializableComponent
 
     public void Initialize()
     {
-        if (Shader == null!)
+        if (Shader == null)
         {
-            throw new InvalidOperationException($"Shader is not set");
+            throw new InvalidOperationException("Shader is not set");
         }
         CullingComponent? cullingComponent = Owner.GetComponent<CullingComponent>();
         // Without a CullingComponent the mesh is never built, and rendering would also throw in
         // SystemManager.
         if (cullingComponent == null)
         {
-            Log.LogWarning<TilemapComponent>($"CullingComponent is not registered", this);
+            Log.LogWarning<TilemapComponent>("CullingComponent is not registered", this);
             return;
         }
         

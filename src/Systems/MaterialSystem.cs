@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Cube.Assets;
 using Cube.Core.Driver.Graphics;
 using Cube.Core.Driver.Graphics.LowLevel.Texture;
@@ -58,7 +57,7 @@ public sealed class MaterialSystem : SystemBase<MaterialComponent>
         _textureUnits = new int[MaxTextureUnits];
 
         // Create the default material
-        _defaultMaterial = new Material(AssetManager.DefaultShader, (Dictionary<MaterialTextureType, Texture2D>)null!);
+        _defaultMaterial = new Material(AssetManager.DefaultShader, null);
         _defaultMaterial.SetTexture(MaterialTextureType.Diffuse, AssetManager.DefaultTexture);
         _defaultMaterial.Color = Color4.White;
         _defaultMaterial.Filter = TextureFilter.Linear;
@@ -113,8 +112,8 @@ public sealed class MaterialSystem : SystemBase<MaterialComponent>
         {
             // The texture type value serves directly as both index and unit number. For example, a
             // type with value 2 sets entry 2 to 2.
-            int u = (int)type;
-            textureUnits[u] = u;
+            int textureUnit = (int)type;
+            textureUnits[textureUnit] = textureUnit;
         }
         
         return textureUnits;

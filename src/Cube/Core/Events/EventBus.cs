@@ -24,7 +24,7 @@ public static class EventBus
         if (!_handlers.TryGetValue(typeof(T), out List<Delegate>? handlers)) { return; }
 
         // A copy, so that a handler may subscribe another while the event is passed on.
-        foreach (Action<T> handler in handlers.ToArray().Cast<Action<T>>())
+        foreach (Action<T> handler in handlers.ToArray())
         {
             handler(message);
         }
