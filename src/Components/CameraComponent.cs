@@ -140,13 +140,13 @@ public sealed class CameraComponent : IComponent
     {
         IGraphicsDriver graphicsDriver = GraphicsApi.GraphicsDriver
                                          ?? throw new InvalidOperationException("Graphics driver is not set.");
-        Viewport? v = graphicsDriver.CurrentWindow?.Viewport ?? null;
+        Viewport? viewport = graphicsDriver.CurrentWindow?.Viewport;
         // Construction needs an active graphics driver and window viewport, or it throws.
-        if (v == null)
+        if (viewport == null)
         {
             throw new InvalidOperationException("Window or viewport is not set.");
         }
-        _viewport = (Viewport)v;
+        _viewport = viewport.Value;
         _isDirty = true;
 
         Frustum = new Frustum();
@@ -180,8 +180,8 @@ public sealed class CameraComponent : IComponent
 
         // Screen pixels map to NDC [-1,1] with Y flipped. For example, x=640 on a 1280 wide
         // viewport gives 0.
-        p.X = p.X / (float)_viewport.Width * 2.0f - 1.0f;
-        p.Y = 1.0f - p.Y / (float)_viewport.Height * 2.0f;
+        p.X = p.X / _viewport.Width * 2.0f - 1.0f;
+        p.Y = 1.0f - p.Y / _viewport.Height * 2.0f;
         // Depth in [0,1] maps to NDC [-1,1].
         p.Z = 2.0f * p.Z - 1.0f;
         

@@ -8,7 +8,6 @@ using Cube.Framework.Worlds.Components;
 using Cube.Framework.Worlds.Entities;
 using Cube.Graphics.Models;
 using Cube.Graphics.Models.Shapes;
-using Cube.GameSystems.Game.BaseAssets.Animations;
 using OpenTK.Mathematics;
 
 namespace Cube.Framework.Worlds.Systems;
@@ -72,7 +71,7 @@ public sealed class SpriteSystem : SystemBase<SpriteComponent>
         }
 
         // Sprites without an animation keep their material tiling untouched.
-        if (sprite.Animation is not {} spriteAnimation)
+        if (sprite.Animation is not {} spriteSheet)
         {
             return;
         }
@@ -84,9 +83,6 @@ public sealed class SpriteSystem : SystemBase<SpriteComponent>
                 this);
             return;
         }
-
-        // Update the sprite animation
-        Animation2D spriteSheet = spriteAnimation;
 
         // With no current frame there is no tile to show, and the animation is not advanced.
         if (spriteSheet.Current == null)
