@@ -129,19 +129,18 @@ public sealed class TransformComponent : IComponent
         get
         {
             if (!_isDirty) return _modelMatrix;
-            {
-                // Recomputing this matrix changes every descendant's world matrix, so each child
-                // that has a transform is marked dirty before this one is rebuilt.
-                foreach (var child in Owner.Children.Select(entity => entity.GetComponent<TransformComponent>()))
-                    child?.SetDirty();
 
-                // A root's world matrix is its local matrix. A child's matrix is rebuilt through
-                // its whole parent chain, so the cached value is always in world space.
-                _modelMatrix =
-                    Owner.Parent == null
-                        ? CalculateModelMatrix()
-                        : GetWorldTransform(Owner, CoordinateSpace.World);
-            }
+            // Recomputing this matrix changes every descendant's world matrix, so each child
+            // that has a transform is marked dirty before this one is rebuilt.
+            foreach (var child in Owner.Children.Select(entity => entity.GetComponent<TransformComponent>()))
+                child?.SetDirty();
+
+            // A root's world matrix is its local matrix. A child's matrix is rebuilt through
+            // its whole parent chain, so the cached value is always in world space.
+            _modelMatrix =
+                Owner.Parent == null
+                    ? CalculateModelMatrix()
+                    : GetWorldTransform(Owner, CoordinateSpace.World);
             _isDirty = false;
             return _modelMatrix;
         }
