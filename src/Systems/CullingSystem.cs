@@ -26,7 +26,7 @@ public class CullingSystem : SystemBase<CullingComponent>
     /// </summary>
     public CullingSystem(World world) : base(false, true)
     {
-        // The world is stored but never read in the shown members.
+        // The world is stored but never read.
         ArgumentNullException.ThrowIfNull(world);
         _world = world;
         // With no camera assigned, CheckDistance returns false and InFrustum returns false, except
@@ -37,8 +37,8 @@ public class CullingSystem : SystemBase<CullingComponent>
     /// <inheritdoc />
     public override void Update(IEntity entity, double deltaTime)
     {
-        // Update only resets the flag to not culled each frame, and nothing in the shown code sets
-        // it back to true.
+        // Update only resets the flag to not culled each frame, and nothing in this system sets it
+        // back to true.
         CullingComponent? culling = entity.GetComponent<CullingComponent>();
         if (culling == null)
         {
