@@ -127,7 +127,7 @@ public sealed class World : IWorld
         _ = AddEntity(entity);
         if (entityCallback != null)
         {
-            entityCallback((Cube.Framework.Entities.IEntity)entity);
+            entityCallback(entity);
         }
         return entity;
     }
@@ -248,7 +248,6 @@ public sealed class World : IWorld
 
         Update(Time.DeltaTime);
         Render();
-        return;
     }
 
     public void Dispose()
@@ -283,7 +282,7 @@ public sealed class World : IWorld
         }
     }
 
-    private Task UpdateFixedTime(double deltaTime)
+    private void UpdateFixedTime(double deltaTime)
     {
         _accumulator += deltaTime;
 
@@ -300,7 +299,6 @@ public sealed class World : IWorld
         // is about 0.4.
         double alpha = _accumulator / FixedTimeStep;
         _systemManager.InterpolateSystems(alpha);
-        return Task.CompletedTask;
     }
     #endregion
 
